@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class EndlessModeManager : GameManager {
+
+	void Awake () {
+		// -1 marks that no numbered stage is being played.
+		StageData.stageNumber = -1;
+	}
+	
+	// Use this for initialization
+	void Start () {
+		Init ();
+		score.currentValue = SaveData.instance.data.endressScore;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		base.Update();
+
+		// Written every frame, so the saved score always tracks the live one.
+		SaveData.instance.data.endressScore = score.currentValue;	
+
+	}
+
+	void OpenResult(){
+		resultWindow.Open();
+
+		blockManager.stopFlag = true;
+	}
+
+	void CloseResult(){
+		resultWindow.InitOpenAnimation();
+		blockManager.stopFlag = false;
+	}
+
+	
+}
