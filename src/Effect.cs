@@ -40,14 +40,15 @@ public class Effect : MonoBehaviour {
 				continue;
 			}
 
-			// The last pair also matches combos at or above the final threshold, yet still uses
-			// the earlier entry's sprite.
+			// The last pair also matches combos at or above the final threshold, which show the
+			// last entry's sprite.
 			if( ( effectLevel[i].combo <= combo && combo < effectLevel[i+1].combo ) || ( i == effectLevel.Count - 2 && effectLevel[i+1].combo <= combo )){
+				int level = ( effectLevel[i+1].combo <= combo ) ? i + 1 : i;
 
 				if( sprite != null ){
 					color.Reset();
 					color.enabled = false;
-					sprite.spriteName = effectLevel[i].spriteName;
+					sprite.spriteName = effectLevel[level].spriteName;
 
 					// Sizes the sprite to its atlas pixel size.
 					sprite.gameObject.transform.localScale = new Vector3( sprite.outerUV.width * sprite.mainTexture.width, sprite.outerUV.height * sprite.mainTexture.height, sprite.gameObject.transform.localScale.z );

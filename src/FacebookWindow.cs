@@ -90,31 +90,77 @@ public class FacebookWindow : MonoBehaviour
     ////Facebookの初期化処理
     private void InitFacebook()
     {
+        FB.Init();
     }
     
     ////Facebookのログイン（アクセストークン取得）処理
     public void Login()
     {
+        MainManager.instance.messageWindow.text = (Global.country == "JP" ? "接続中..." : "Connecting...");
+        MainManager.instance.messageWindow.openFlag = true;
+        FB.Login(Login_LoginSuccess, Login_Failure);
     }
     ////ログイン成功時の処理
     private void Login_LoginSuccess()
     {
+        FB.RequestPublishPermissions(Login_PublishPermissionsSuccess, Login_Failure);
     }
     ////ログイン成功の後にアプリケーションが権限リクエストを取得した後に呼ばれるメソッド
     private void Login_PublishPermissionsSuccess()
     {
+        FB.GetAppAccessToken(appId, appSecret, Login_GetAppAccessTokenSuccess, Login_Failure);
     }
     ////アクセストークン取得に成功した際に呼ばれるメソッド
     private void Login_GetAppAccessTokenSuccess(string result)
     {
+        FB.GraphRequest("me", new Dictionary<string, string> { { "fields", "id,name,picture" } }, Login_GraphRequestSuccess);
     }
     ////グラフAPIへのリクエストに成功した際に呼ばれるメソッド(取得失敗時はerrorにメッセージが入る)
     private void Login_GraphRequestSuccess(string error, object result)
     {
+        if (!string.IsNullOrEmpty(error))
+        {
+            Login_Failure(error);
+            return;
+        }
+        userGraph = JsonReader.Deserialize<Attribute>(JsonWriter.Serialize(result));
+
+        //友だちをpageIndexCount人ずつ取得する(作成済みのタグのマテリアルはそのまま使う)
+        friendsGraph.Clear();
+        friendIconMaterialList.Clear();
+        FB.GraphRequest("me/friends", new Dictionary<string, string> { { "fields", "id,name,picture" }, { "limit", pageIndexCount.ToString() } }, Login_FriendGraphRequest);
     }
     ////友だち情報の取得のリクエストに成功した際に呼ばれるメソッド
     private void Login_FriendGraphRequest(string error, object result)
     {
+        if (!string.IsNullOrEmpty(error))
+        {
+            Login_Failure(error);
+            return;
+        }
+        string json = JsonWriter.Serialize(result);
+        Dictionary<string, object> page = JsonReader.Deserialize<Dictionary<string, object>>(json);
+        foreach (Attribute friend in JsonReader.Deserialize<Attribute[]>(JsonWriter.Serialize(page["data"])))
+        {
+            friendsGraph.Add(friend);
+            friendIconMaterialList.Add(new Material(friendIconMaterialOriginal));
+            CreateFriendIndex(friendsGraph.Count - 1);
+        }
+
+        //次のページがあれば続けて取得する
+        Attribute.Friends.Paging paging = JsonReader.Deserialize<Attribute.Friends>(json).paging;
+        if (paging != null && !string.IsNullOrEmpty(paging.next))
+        {
+            FB.GraphRequest(paging.next, null, Login_FriendGraphRequest);
+            return;
+        }
+
+        StartCoroutine(LoadFriendsIcon());
+        MainManager.instance.messageWindow.openFlag = false;
+        for (int i = 0; i < loginFinishMethod.Count; i++)
+        {
+            loginFinishMethod[i]();
+        }
     }
     ////ログイン失敗時に呼ばれるメソッド
     private void Login_Failure(string result)
@@ -138,6 +184,7 @@ public class FacebookWindow : MonoBehaviour
     }
     public void Logout()
     {
+        FB.Logout();
     }
 
     ////Facebook投稿完了ページから戻ってきた時に呼び出されるメソッド
@@ -161,14 +208,34 @@ public class FacebookWindow : MonoBehaviour
     {
         checkWindow.openFlag = false;
     }
+    ////Facebook投稿の確認ウィンドウのYESボタンを押した時の動作
+    private void FacebookWindowYesButton()
+    {
+        checkWindow.openFlag = false;
+        bool jp = Global.country == "JP";
+        FB.ShowDialog("feed", new Dictionary<string, string> {
+            { "name", jp ? appNameJp : appNameEn },
+            { "description", jp ? descriptionJp : descriptionEn },
+            { "link", appLink },
+            { "picture", appPictureUrl } }, FacebookFinish);
+    }
     ////Facebook投稿前の確認ウィンドウを開く
     public void PostFacebook()
     {
+        if (PlayerPrefs.GetInt(facebookOneTimeFlag_SaveKey, 0) != 1)
+        {
+            checkWindow.openFlag = true;
+        }
     }
 
     ////フレンドリクエストウィンドウを開く
     public void OpenFriendWindow()
     {
+        friendWindow.openFlag = true;
+        if (!FB.IsSessionValid || userGraph == null)
+        {
+            Login();
+        }
     }
     ////Facebookのタグを作成する
     private void CreateFriendIndex(int i)
@@ -245,10 +312,30 @@ public class FacebookWindow : MonoBehaviour
     ////指定の友達IDにアプリ招待用のメッセージを送る
     private void AppRequest(string userId)
     {
+        appRequestUserId = userId;
+        string item = Global.country == "JP" ? itemNameJp : itemNameEn;
+        FB.ShowDialog("apprequests", new Dictionary<string, string> {
+            { "message", Global.country == "JP" ? item + "をプレゼント！" : "Here is an " + item + " for you!" },
+            { "to", userId } }, AppRequestSuccess);
     }
 
     private void AppRequestSuccess(string url)
     {
+        if (string.IsNullOrEmpty(url))
+        {
+            return;
+        }
+        //招待済みとして記録し、タグにチェックマークを付ける
+        PlayerPrefs.SetInt("AppRequestFriend_" + appRequestUserId, 1);
+        for (int i = 0; i < friendIndexList.Count; i++)
+        {
+            if (friendIndexList[i].userId == appRequestUserId)
+            {
+                friendIndexList[i].checkMark.gameObject.SetActive(true);
+                friendIndexList[i].buttonText.gameObject.SetActive(false);
+                friendIndexList[i].button.sendObjects.Clear();
+            }
+        }
     }
 
     [Serializable]

@@ -50,7 +50,7 @@ public class SimpleFacebookManager : MonoBehaviour
     {
         get
         {
-            return false;
+            return FB.IsSessionValid;
         }
     }
 
@@ -70,28 +70,38 @@ public class SimpleFacebookManager : MonoBehaviour
     //Facebookの初期化処理
     private void InitFacebook()
     {
+        FB.Init();
     }
     //Facebookのログイン（アクセストークン取得）処理
     public void Login(System.Action successMethod, System.Action failureMethod)
     {
+        loginSuccessMethod = successMethod;
+        loginFailureMethod = failureMethod;
+        FB.Login(Login_LoginSuccess, Login_Failure);
     }
     //ログイン成功時の処理
     private void Login_LoginSuccess()
     {
+        FB.RequestPublishPermissions(Login_PublishPermissionsSuccess, Login_Failure);
     }
     //ログイン成功の後にアプリケーションが権限リクエストを取得した後に呼ばれるメソッド
     private void Login_PublishPermissionsSuccess()
     {
+        FB.GetAppAccessToken(appId, appSecret, Login_GetAppAccessTokenSuccess, Login_Failure);
     }
     //アクセストークン取得に成功した際に呼ばれるメソッド
     private void Login_GetAppAccessTokenSuccess(string result)
     {
+        //先に友だちを全ページ取得し、その後で自分の情報を取得する
+        friendsGraph.Clear();
+        FB.GraphRequest("me/friends", new Dictionary<string, string> { { "fields", "id,name,picture" } }, Login_FriendGraphRequest);
     }
     //グラフAPIへのリクエストに成功した際に呼ばれるメソッド(取得失敗時はerrorにメッセージが入る)
     private void Login_GraphRequestSuccess(string error, object result)
     {
-        if (string.IsNullOrEmpty(error))
+        if (!string.IsNullOrEmpty(error))
         {
+            Login_Failure(error);
             return;
         }
 
@@ -115,6 +125,36 @@ public class SimpleFacebookManager : MonoBehaviour
     //友だち情報の取得のリクエストに成功した際に呼ばれるメソッド
     private void Login_FriendGraphRequest(string error, object result)
     {
+        if (!string.IsNullOrEmpty(error))
+        {
+            Login_Failure(error);
+            return;
+        }
+        //resultがnullの時は取得済みの友だちのアイコンを読み込む
+        if (result == null)
+        {
+            for (int i = 0; i < friendsGraph.Count; i++)
+            {
+                friendIconMaterialList.Add(new Material(friendIconMaterialOriginal));
+            }
+            StartCoroutine(LoadFriendsIcon());
+            return;
+        }
+
+        string json = JsonWriter.Serialize(result);
+        Dictionary<string, object> page = JsonReader.Deserialize<Dictionary<string, object>>(json);
+        friendsGraph.AddRange(JsonReader.Deserialize<Attribute[]>(JsonWriter.Serialize(page["data"])));
+
+        //次のページがあれば続けて取得し、なければ自分の情報を取得する
+        Attribute.Friends.Paging paging = JsonReader.Deserialize<Attribute.Friends>(json).paging;
+        if (paging != null && !string.IsNullOrEmpty(paging.next))
+        {
+            FB.GraphRequest(paging.next, null, Login_FriendGraphRequest);
+        }
+        else
+        {
+            FB.GraphRequest("me", new Dictionary<string, string> { { "fields", "id,name,picture" } }, Login_GraphRequestSuccess);
+        }
     }
     //ログイン失敗時に呼ばれるメソッド
     private void Login_Failure(string result)
@@ -137,21 +177,38 @@ public class SimpleFacebookManager : MonoBehaviour
     }
     public void Logout()
     {
+        FB.Logout();
     }
 
 
     //指定の友達IDにアプリ招待用のメッセージを送る
     public void AppRequest(string facebookUserId, System.Action successMethod, System.Action failureMethod)
     {
+        appRequestUserId = facebookUserId;
+        appRequestSuccessMethod = successMethod;
+        appRequestFailureMethod = failureMethod;
+        FB.ShowDialog("apprequests", new Dictionary<string, string> {
+            { "message", isJapanese ? appDescriptionJp : appDescriptionEn },
+            { "to", facebookUserId } }, AppRequestSuccess);
     }
 
     private void AppRequestSuccess(string url)
     {
+        System.Action method = string.IsNullOrEmpty(url) ? appRequestFailureMethod : appRequestSuccessMethod;
+        if (method != null)
+        {
+            method();
+        }
     }
 
     //登録済みのデータでシェアダイアログを表示させる
     public void OpenPostDialog()
     {
+        FB.ShowDialog("feed", new Dictionary<string, string> {
+            { "name", isJapanese ? appNameJp : appNameEn },
+            { "description", isJapanese ? appDescriptionJp : appDescriptionEn },
+            { "link", appLink },
+            { "picture", appPictureUrl } }, null);
     }
 
     [Serializable]

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ZDatabase;
 
 /// <summary>
 /// Builds one world's stage icons from templates and scrolls to the current stage. Refreshes life
@@ -173,9 +172,9 @@ public class StageSelectManager : MonoBehaviour {
 
     private void StartDragCamera () {
         if (firstFlag) {
-            // Only on the first visit since launch, or after a world or mode switch sets firstFlag
-            // again. With 0 stars this sets stage number -1, which matches no icon.
-            WorldManager.SetStageNumber(WorldManager.GetStageStarsCount() - 1);
+            // Only on the first visit since launch, or after a mode switch sets firstFlag
+            // again: the next stage to play, cleared count + 1 (stage 1 for a new player).
+            WorldManager.SetStageNumber(WorldManager.GetStageStarsCount() + 1);
             firstFlag = false;
         }
 
@@ -416,7 +415,7 @@ public class StageSelectManager : MonoBehaviour {
             StageIconManager.stageNumberMax = -1;
         }
 
-		// Makes StartDragCamera pick the last reached stage again next time.
+		// Makes StartDragCamera pick the next stage to play again next time.
 		firstFlag = true;
 	}
 

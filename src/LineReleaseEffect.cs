@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// The effect shown along a released row or column.
+public class LineReleaseEffect : BlockEffect {
+}

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior( DisableTestParallelization = true )]
+
+/// <summary>
+/// Starts the example's scenes the way the program does, on a fresh save, and runs typed commands.
+/// </summary>
+public static class TestHost {
+
+	// A new run: no objects, a fresh PlayerPrefs file unless one is given, the statics of a new start.
+	public static void Start( string scene, string prefsPath = null ){
+		Host.Reset();
+		Host.prefsPath = prefsPath ?? Path.Combine( Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString( "N" ) + ".json" );
+		StageData.stageNumber = -1;
+		WorldManager.worldMode = WorldManager.Mode.Normal;
+		WorldManager.SetWorldNumber( -1 );
+		StageSelectManager.firstFlag = true;
+		BlockManager.startCreateBlocks.Clear();
+		Scenes.RegisterAll();
+		Scenes.CreatePersistent();
+		Host.LoadScene( scene );
+		Host.Frame();
+	}
+
+	// Runs commands as typed and returns what they printed.
+	public static string Run( params string[] lines ){
+		StringWriter output = new StringWriter();
+		foreach( string line in lines ){
+			Commands.Run( line, output );
+		}
+		return output.ToString();
+	}
+}
