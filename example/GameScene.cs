@@ -53,12 +53,17 @@ public static partial class Scenes {
 
 		BlockManager blockManager = BuildBoard( root, camera, timeGauge );
 
+		// The buttons sit right of the board, so they never cover a cell.
 		Window menu = Ui.Add< Window >( "Menu", root );
-		Ui.Button( "Resume", menu.transform, manager, "StopFinish" ).sendObjects.Add( new TouchMessage.SendObject { sendObject = menu.gameObject, methodName = "Close" } );
+		menu.transform.localPosition = new Vector3( 400, 0, 0 );
+		TouchMessage resume = Ui.Button( "Resume", menu.transform, manager, "StopFinish" );
+		resume.sendObjects.Add( new TouchMessage.SendObject { sendObject = menu.gameObject, methodName = "Close" } );
+		Ui.Label( "Text", resume.transform, "Resume" );
 		ResultWindow result = Ui.Add< ResultWindow >( "Result", root );
+		result.transform.localPosition = new Vector3( 400, 0, 0 );
 		if( endless ){
-			Ui.Button( "OpenResult", menu.transform, manager, "OpenResult" );
-			Ui.Button( "CloseResult", result.transform, manager, "CloseResult" );
+			Ui.Label( "Text", Ui.Button( "OpenResult", menu.transform, manager, "OpenResult" ).transform, "Result" );
+			Ui.Label( "Text", Ui.Button( "CloseResult", result.transform, manager, "CloseResult" ).transform, "Close" );
 		}
 
 		gameManager.blockManager = blockManager;

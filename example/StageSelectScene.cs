@@ -107,7 +107,7 @@ public static partial class Scenes {
 		ItemEntry( "BombBlock", items, target, BlockManager.Type.Bomb, "block_16_1", itemBuyWindow );
 		ItemEntry( "CrossBlock", items, target, BlockManager.Type.CrossRelease, "block_14_1", itemBuyWindow );
 		manager.heart = Ui.Sprite( "Heart", manager.readyWindow.transform, "heart" ).gameObject.AddComponent< Heart >();
-		Ui.Button( "Play", manager.readyWindow.transform, target, "Play" );
+		Ui.Label( "Label", Ui.Button( "Play", manager.readyWindow.transform, target, "Play" ).transform, "Play" );
 		manager.treasureWindow = Ui.Obj( "TreasureWindow", manager.readyWindow.transform );
 		manager.treasureSprite = Ui.Sprite( "TreasureSprite", manager.treasureWindow.transform, "frame_6_5" );
 		manager.treasureItem = Ui.Sprite( "TreasureItem", manager.treasureWindow.transform, "item_diamond" );
@@ -140,6 +140,7 @@ public static partial class Scenes {
 	// A button that sends method to the manager, then has the scene load again.
 	static TouchMessage WorldButton( string name, Transform parent, GameObject target, string method, GameObject loader ){
 		TouchMessage button = Ui.Button( name, parent, target, method );
+		Ui.Label( "Label", button.transform, name );
 		button.sendObjects.Add( new TouchMessage.SendObject { sendObject = loader, methodName = "Load", stringParam = "StageSelect000" } );
 		return button;
 	}

@@ -9,8 +9,14 @@ using UnityEngine;
 /// </summary>
 public static class TestHost {
 
-	// A new run: no objects, a fresh PlayerPrefs file unless one is given, the statics of a new start.
+	// A new run on a fresh save (or the one given), started in that scene.
 	public static void Start( string scene, string prefsPath = null ){
+		Prepare( prefsPath );
+		Load( scene );
+	}
+
+	// A new run up to its first scene: no objects, the save file, the statics of a new start.
+	public static void Prepare( string prefsPath = null ){
 		Host.Reset();
 		Host.prefsPath = prefsPath ?? Path.Combine( Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString( "N" ) + ".json" );
 		StageData.stageNumber = -1;
@@ -20,6 +26,9 @@ public static class TestHost {
 		BlockManager.startCreateBlocks.Clear();
 		Scenes.RegisterAll();
 		Scenes.CreatePersistent();
+	}
+
+	public static void Load( string scene ){
 		Host.LoadScene( scene );
 		Host.Frame();
 	}
