@@ -44,12 +44,12 @@ public class StageSelectTests {
 		Assert.True( Vector3.Distance( GameObject.Find( "014" ).transform.position, dog.transform.position ) <= 0.01f );
 		Assert.Equal( Dog.ActionType.StageSelectNeutral, dog.actionType );
 
-		TestHost.Run( "scene Endress" );
+		TestHost.Run( "scene Endress", "frames 1" );
 		dog = Dog.instance;
 		Assert.True( dog.animationLayer.transform.localScale.x < 0.001f );
 		dog.actionType = Dog.ActionType.ComboAction;
 		Assert.Equal( "dog_2", dog.sprite.spriteName );
-		TestHost.Run( "frames 150" );
+		TestHost.Run( "frames 130" );
 		Assert.True( dog.sprite.alpha < 1f );
 		TestHost.Run( "frames 30" );
 		Assert.Equal( Dog.ActionType.None, dog.actionType );

@@ -23,6 +23,7 @@ public static class TestHost {
 		WorldManager.worldMode = WorldManager.Mode.Normal;
 		WorldManager.SetWorldNumber( -1 );
 		StageSelectManager.firstFlag = true;
+		StageIconManager.stageNumberMin = StageIconManager.stageNumberMax = -1;
 		BlockManager.startCreateBlocks.Clear();
 		Scenes.RegisterAll();
 		Scenes.CreatePersistent();
