@@ -112,13 +112,27 @@ public class BoardTests {
 	}
 
 	[Fact]
-	public void HintShowsAfterThreeIdleSecondsAndComboShowsItsBand(){
+	public void IdleBoardShowsAHintOrIsRecolouredWhenNoMoveIsLeft(){
 		TestHost.Start( "Endress" );
 		TestHost.Run( "frames 170" );
 		Assert.Null( GameObject.Find( "HintMark" ) );
 		TestHost.Run( "frames 20" );
 		Assert.NotNull( GameObject.Find( "HintMark" ) );
 
+		// A pattern where no swap makes a line of three: the next idle search re-colours the board.
+		foreach( Block block in Board.blocks ){
+			block.ChangeBlockColor( ( block.indexY + 2 * block.indexX ) % 5 );
+		}
+		Board.fallTotal = 1;
+		TestHost.Run( "frames 1" );
+		Board.fallTotal = 0;
+		TestHost.Run( "frames 1" );
+		Assert.Contains( Board.blocks.Cast< Block >(), b => b.blockColor != ( b.indexY + 2 * b.indexX ) % 5 );
+	}
+
+	[Fact]
+	public void ComboEffectShowsTheSpriteOfItsBand(){
+		TestHost.Start( "Endress" );
 		Effect effect = Object.FindObjectOfType< Effect >();
 		effect.TweenEffect( 30 );
 		Assert.Equal( "combo_great", effect.sprite.spriteName );
