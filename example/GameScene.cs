@@ -114,13 +114,13 @@ public static partial class Scenes {
 
 		manager.particleMaterials = new List< Material >();
 		for( int i = 0; i < manager.spriteNames.Count; i++ ){
-			manager.particleMaterials.Add( new Material( Shader.Find( "Particle" ) ) { name = "particle_" + i } );
+			manager.particleMaterials.Add( new Material() { name = "particle_" + i } );
 		}
-		manager.sameColorReleaseParticeMaterial = new Material( Shader.Find( "Particle" ) ) { name = "rainbow" };
+		manager.sameColorReleaseParticeMaterial = new Material() { name = "rainbow" };
 		manager.plateExplosionMaterial = manager.hinderExplosionMaterial = manager.hinder2ExplosionMaterial =
 			manager.lockExplosionMaterial = manager.boxExplosionMaterial = manager.autoMoveBlockExplosionMaterial =
 			manager.slowBlockExplosionMaterial = manager.autoColorChangeBlockExplosionMaterial =
-			manager.autoLongSwapBlockExplosionMaterial = new Material( Shader.Find( "Particle" ) ) { name = "explosion" };
+			manager.autoLongSwapBlockExplosionMaterial = new Material() { name = "explosion" };
 
 		// The block template, top left of the 9x9 board.
 		Block block = Ui.Add< Block >( "Block", board );

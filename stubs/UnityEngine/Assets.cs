@@ -1,5 +1,5 @@
 // Stand-in for Unity's components and assets beside the object model: Camera, Physics with BoxCollider, Renderer,
-// Material, Shader, Texture2D, ParticleSystem, AudioSource, WWW and PlayerPrefs (a JSON file).
+// Material, Texture2D, ParticleSystem, AudioSource, WWW and PlayerPrefs (a JSON file).
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -23,14 +23,8 @@ namespace UnityEngine {
 
 	public class Material : Object {
 		public Texture mainTexture;
-		public Shader shader;
 		public Material() { }
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { name = source.name; shader = source.shader; mainTexture = source.mainTexture; }
-	}
-
-	public class Shader : Object {
-		public static Shader Find(string name) => new Shader { name = name };
+		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
 	}
 
 	public class Texture : Object {
