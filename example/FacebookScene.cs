@@ -45,10 +45,10 @@ public static partial class Scenes {
 		manager.appSecret = "YOUR_FACEBOOK_APP_SECRET";
 		manager.appLink = "http://applink.example/UK/S/app";
 		manager.appPictureUrl = "http://images.example/img/hr_364.png";
-		manager.appNameJp = "あにまるどろっぷ";
-		manager.appNameEn = "ANIMAL DROP";
-		manager.appDescriptionJp = "爽快どうぶつパズルゲーム";
-		manager.appDescriptionEn = "New exciting puzzle game with cute animals!";
+		manager.appNameJp = "パズルゲーム";
+		manager.appNameEn = "Puzzle game";
+		manager.appDescriptionJp = "なぞってつなぐパズル";
+		manager.appDescriptionEn = "Trace the board and match the colours.";
 		manager.isJapanese = Global.country == "JP";
 		manager.friendIconMaterialOriginal = new Material();
 	}
