@@ -2512,8 +2512,8 @@ public class BlockManager : MonoBehaviour
 					clearBlockCExist++;
 					break;
 				}
+				clearBlockExist++;
 			}
-			clearBlockExist++;
 		}
 	}
 

@@ -124,8 +124,12 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void Stop()
     {
+        //ポーズ中に再び押された時は、ポーズ前のタイムゲージの状態を残す
+        if (!blockManager.stopFlag)
+        {
+            timeStopTemp = timeGauge.stop;
+        }
         blockManager.stopFlag = true;
-        timeStopTemp = timeGauge.stop;
         timeGauge.stop = true;
     }
 

@@ -41,14 +41,16 @@ public class BoardTests {
 		Trace( (row, column), (row, column + 1), (row, column + 2) );
 		Assert.Equal( 9 + 36 + 81, Score );
 
-		// Escape pauses the board; the menu's resume goes on.
+		// Escape pauses the board and a running gauge; the menu's resume goes on, even after a second Escape.
+		TimeGauge gauge = Object.FindObjectOfType< TimeGauge >();
+		gauge.stop = false;
 		TestHost.Run( "key Escape" );
-		Assert.True( Board.stopFlag && GameObject.Find( "Menu" ) != null );
+		Assert.True( Board.stopFlag && gauge.stop && GameObject.Find( "Menu" ) != null );
 		Paint( 3, (0, 0), (0, 1), (0, 2) );
 		Trace( (0, 0), (0, 1), (0, 2) );
 		Assert.Equal( 126, Score );
-		TestHost.Run( "tap OpenResult", "tap CloseResult", "tap Resume" );
-		Assert.True( !Board.stopFlag && GameObject.Find( "Menu" ) == null && GameObject.Find( "Result" ) == null );
+		TestHost.Run( "key Escape", "tap OpenResult", "tap CloseResult", "tap Resume" );
+		Assert.True( !Board.stopFlag && !gauge.stop && GameObject.Find( "Menu" ) == null && GameObject.Find( "Result" ) == null );
 
 		Host.Quit();
 		TestHost.Start( "Endress", prefs );
