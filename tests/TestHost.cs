@@ -18,6 +18,8 @@ public static class TestHost {
 	// A new run up to its first scene: no objects, the save file, the statics of a new start.
 	public static void Prepare( string prefsPath = null ){
 		Host.Reset();
+		// The same board each run, so that a random new block can't make a test pass or fail by chance.
+		UnityEngine.Random.InitState( 1 );
 		Host.prefsPath = prefsPath ?? Path.Combine( Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString( "N" ) + ".json" );
 		StageData.stageNumber = -1;
 		WorldManager.worldMode = WorldManager.Mode.Normal;
