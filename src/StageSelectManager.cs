@@ -138,7 +138,7 @@ public class StageSelectManager : MonoBehaviour {
             // so the array needs one more entry than stageButtonList has buttons. Example: button
             // 1 gets "61,160" and appears once 60 stages have stars.
             stageButtonList[i].sendObjects[0].stringParam = string.Empty + stageButtonStartStages[i] + "," + (stageButtonStartStages[i + 1] - 1);
-            (stageButtonList[i].gameObject).gameObject.SetActive(WorldManager.GetStageStarsCount() >= stageButtonStartStages[i] - 1);
+            stageButtonList[i].gameObject.SetActive(WorldManager.GetStageStarsCount() >= stageButtonStartStages[i] - 1);
         }
     }
 
@@ -184,7 +184,7 @@ public class StageSelectManager : MonoBehaviour {
         // Must run after InitStageIcon has filled stageIconsAll. The drag area grows by
         // copyOffsetY × template count × (all icons / 100). Example: 10 templates and 100 clones
         // add 10 × copyOffsetY.
-        vecTemp.y += (copyOffsetY) * (((float)stageIcons.Count) * ((float)stageIconsAll.Count / 100.0f));
+        vecTemp.y += copyOffsetY * (stageIcons.Count * (stageIconsAll.Count / 100.0f));
         cameraDragCollider.transform.localScale = vecTemp;
 
         // Looks icons up by the zero-padded name given to the clones, e.g. stage 7 → "007". If no
@@ -212,8 +212,7 @@ public class StageSelectManager : MonoBehaviour {
 
     private void UpdateLife () {
         // Seconds to mm:ss, truncated to whole seconds, e.g. 125.7 → "02:05".
-        string temp = string.Empty + ((int)SaveData.instance.data.addChanceTimer / 60).ToString("00") + ":" + ((int)SaveData.instance.data.addChanceTimer % 60).ToString("00");
-        timerLabel.text = temp;
+        timerLabel.text = ((int)SaveData.instance.data.addChanceTimer / 60).ToString("00") + ":" + ((int)SaveData.instance.data.addChanceTimer % 60).ToString("00");
     }
 
     public void OpenLifePointBuyWindow () {
@@ -230,9 +229,9 @@ public class StageSelectManager : MonoBehaviour {
 
     private void UpdateShop () {
         for (int i = 0 ; i < shopLifeText.Count; i++) {
-            // Shows only the lives above 5, e.g. 7 → "+2". A space is shown otherwise.
-            if (SaveData.instance.data.chancePoint > 5) {
-                shopLifeText[i].text = "+" + (SaveData.instance.data.chancePoint - 5);
+            // Shows only the lives above chanceMax, e.g. 7 → "+2". A space is shown otherwise.
+            if (SaveData.instance.data.chancePoint > SaveData.instance.chanceMax) {
+                shopLifeText[i].text = "+" + (SaveData.instance.data.chancePoint - SaveData.instance.chanceMax);
             } else {
                 shopLifeText[i].text = " ";
             }
@@ -310,7 +309,7 @@ public class StageSelectManager : MonoBehaviour {
 		Debug.Log("スタートータル" + WorldManager.GetStageStarsCount());
 		Debug.Log("ワールドステージトータル" + totalNumberInWorld);
 
-        if ((int)WorldManager.worldMode == (int)WorldManager.Mode.Normal) {
+        if (WorldManager.worldMode == WorldManager.Mode.Normal) {
             Debug.Log("通常ステージ");
         }
         else if (WorldManager.worldMode == WorldManager.Mode.Difficult) {
@@ -320,13 +319,13 @@ public class StageSelectManager : MonoBehaviour {
 		// Row count is ceil(totalNumberInWorld / stageIcons.Count), and every row is full.
 		// Example: 50 stages with 12 templates → 49/12+1 = 5 rows, 60 icons. With 0 stages, -1/12
 		// truncates to 0, so one row is still made.
-		for (int j = 0; j < (float)((totalNumberInWorld - 1) / stageIcons.Count + 1); j++) {
+		for (int j = 0; j < (totalNumberInWorld - 1) / stageIcons.Count + 1; j++) {
 			for(int i = 0; i < stageIcons.Count; i++) {
 				//ステージアイコンを複製し、座標を調整する。
 				StageIcon tempStageIcon = (Instantiate(stageIcons[i].gameObject) as GameObject).GetComponent<StageIcon>();
 				tempStageIcon.transform.parent = stageIcons[i].transform.parent;
 				tempStageIcon.transform.localScale = stageIcons[i].transform.localScale;
-				tempStageIcon.transform.localPosition = stageIcons[i].transform.localPosition + Vector3.up * ((float)j) * copyOffsetY;
+				tempStageIcon.transform.localPosition = stageIcons[i].transform.localPosition + Vector3.up * j * copyOffsetY;
                 
 				//ステージアイコンの配置に応じてステージナンバーを設定
 				tempStageIcon.name = (j * stageIcons.Count + i + 1 + 100 * (WorldManager.GetWorldNumber())).ToString("000");
@@ -343,7 +342,7 @@ public class StageSelectManager : MonoBehaviour {
         }
 
         //極みステージを開放する。
-        if ((int)WorldManager.worldMode == (int)WorldManager.Mode.Normal) {
+        if (WorldManager.worldMode == WorldManager.Mode.Normal) {
             // Needs 49 starred stages (difficultUnlockStage - 1). That is the count at which stage
             // 50 is the one being played.
             if ((SaveData.instance.data.stageStars.Count) >= difficultUnlockStage - 1) {
@@ -555,14 +554,12 @@ public class StageSelectManager : MonoBehaviour {
         lockSprite = itemObject.transform.FindChild("Lock").GetComponent<UISprite>();
         checkSprite = itemObject.transform.FindChild("Check").gameObject;
 
-        int stageNum = WorldManager.GetStageNumber();
-
         // Count + 1 is the stage being played next. With 19 starred stages the rainbow block (20)
         // is already usable. Every non-Normal mode unlocks all items.
         if (SaveData.instance.data.stageStars.Count + 1 >= unlockStageNum || WorldManager.worldMode != WorldManager.Mode.Normal) {
             titleLabel.text = "x" + itemNum.ToString();
             itemSprite.alpha = 256;
-            if (!(lockSprite.gameObject.activeSelf == false)) {
+            if (lockSprite.gameObject.activeSelf) {
                 lockSprite.gameObject.SetActive(false);
             }
 
@@ -570,7 +567,7 @@ public class StageSelectManager : MonoBehaviour {
             // and unchecked. The same happens when the item is locked.
             if (itemNum <= 0) {
                 BlockManager.startCreateBlocks.Remove(itemNo);
-                if (!(checkSprite.gameObject.activeSelf == false)) {
+                if (checkSprite.gameObject.activeSelf) {
                     checkSprite.gameObject.SetActive(false);
                 }
 
@@ -582,7 +579,7 @@ public class StageSelectManager : MonoBehaviour {
                 lockSprite.gameObject.SetActive(true);
             }
             BlockManager.startCreateBlocks.Remove(itemNo);
-            if (!(checkSprite.gameObject.activeSelf == false)) {
+            if (checkSprite.gameObject.activeSelf) {
                 checkSprite.gameObject.SetActive(false);
             }
         }
@@ -624,8 +621,6 @@ public class StageSelectManager : MonoBehaviour {
         int itemNumInt = 0;
         BuyDiamondButton buyDiamondButton = null;
         checkSprite = null;
-
-        int stageNum = WorldManager.GetStageNumber();
 
         switch ((BlockManager.Type)itemNum) {
             case (BlockManager.Type.SameColorRelease):
@@ -669,7 +664,7 @@ public class StageSelectManager : MonoBehaviour {
         if (itemNumInt > 0) {
 
             //アンチェックをチェック済みにする
-            if (!(checkSprite.activeSelf == true)) {
+            if (!checkSprite.activeSelf) {
                 if (!checkSprite.gameObject.activeSelf) {
                     checkSprite.gameObject.SetActive(true);
                 }
@@ -734,8 +729,6 @@ public class StageSelectManager : MonoBehaviour {
     }
 
     private void PlayStageParticle() {
-        int stageNum = WorldManager.GetStageNumber();
-
         stageParticle.transform.localPosition = nextStageIcon.transform.localPosition;
         stageParticle.Play();
 
