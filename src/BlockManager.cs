@@ -985,13 +985,13 @@ public class BlockManager : MonoBehaviour
 					blocks[i, j].SetType((int)Type.Normal);
 				}
 				
-				int debug = 0;
+				int tryCount = 0;
 				while (true) {
-					if (debug > 100) {
+					if (tryCount > 100) {
 						Debug.Log("error");
 						break;
 					}
-					debug++;
+					tryCount++;
 					
 					// Types with 3 or fewer sprite names keep their colour. The rest draw one
 					// below the smaller of their sprite count and blockColorTotal, e.g. 0 to 3
@@ -1197,7 +1197,7 @@ public class BlockManager : MonoBehaviour
 		// save data. After 1000 misses the item is dropped unspent. The list is static so it can
 		// be filled before the board exists, and is emptied so it applies once.
 		for (int i = 0; i < startCreateBlocks.Count; i++) {
-			for (int debug = 0; debug < 1000; debug++) {
+			for (int tryCount = 0; tryCount < 1000; tryCount++) {
 				int j = Random.Range(0, blockTotalX);
 				int k = Random.Range(0, blockTotalY);
 				
@@ -2242,7 +2242,7 @@ public class BlockManager : MonoBehaviour
 		#region 横に広がる爆発
 		{
 			int idx, idy;
-			List<Block> ninejudge = null;
+			List<Block> specialToHinderBlocks = null;
 			for (idx = 0; idx < blockTotalX; idx++) {
 				for (idy = 0; idy < blockTotalY; idy++) {
 					// Side-release blocks take one hit when a 4-way neighbour is releasing. The
@@ -2265,10 +2265,10 @@ public class BlockManager : MonoBehaviour
 							// are collected and released at the end, after this wave is closed, so
 							// their release starts a new wave.
 							if (blockAttributeList[blocks[idy, idx].type].specialBlockToHinderList.Count > 0) {
-								if (ninejudge == null) {
-									ninejudge = new List<Block>();
+								if (specialToHinderBlocks == null) {
+									specialToHinderBlocks = new List<Block>();
 								}
-								ninejudge.Add(blocks[idy, idx]);
+								specialToHinderBlocks.Add(blocks[idy, idx]);
 							} else {
 								blocks[idy, idx].AddLife(-1);
 								if (blocks[idy, idx].lifePoint > 0) {
@@ -2362,9 +2362,9 @@ public class BlockManager : MonoBehaviour
 			judgeFlag = true;
 			
 			#region 特殊ブロックを障害物にするブロックを消す
-			if (ninejudge != null) {
-				for (int i = 0; i < ninejudge.Count; i++) {
-					ninejudge[i].ReleaseTweenStart();
+			if (specialToHinderBlocks != null) {
+				for (int i = 0; i < specialToHinderBlocks.Count; i++) {
+					specialToHinderBlocks[i].ReleaseTweenStart();
 				}
 			}
 			#endregion
@@ -2453,7 +2453,6 @@ public class BlockManager : MonoBehaviour
 				releaseBlock.sprite.transform.localEulerAngles = Vector3.zero;;
 				releaseBlock.sprite.transform.localScale = blockAttributeList[releaseBlock.type].spriteScale;
 				releaseBlock.sprite.transform.localPosition = releaseBlock.blockPos;
-				vecTemp = releaseBlock.hideSprite.transform.localPosition;
 				vecTemp = releaseBlock.blockPos;
 				vecTemp.z -= 2;
 				releaseBlock.hideSprite.transform.localPosition = vecTemp;
@@ -2478,7 +2477,6 @@ public class BlockManager : MonoBehaviour
 		releaseBlock.sprite.transform.localEulerAngles = Vector3.zero;;
 		releaseBlock.sprite.transform.localPosition = releaseBlock.blockPos;
 		releaseBlock.sprite.transform.localScale = blockAttributeList[releaseBlock.type].spriteScale;
-		vecTemp = releaseBlock.hideSprite.transform.localPosition;
 		vecTemp = releaseBlock.blockPos;
 		vecTemp.z -= 2;
 		releaseBlock.hideSprite.transform.localPosition = vecTemp;
@@ -2548,7 +2546,7 @@ public class BlockManager : MonoBehaviour
 						blocks[j, i].status == Block.Status.Wait) {
 						// A moving enemy tries up to 10 random directions and swaps with the first
 						// idle, swappable neighbour; off-board directions use up a try.
-						for (int debug = 0; debug < 10; debug++) {
+						for (int tryCount = 0; tryCount < 10; tryCount++) {
 							Block blockTemp = blocks[j, i];
 							Block swapBlockTemp = null;
 							switch (Random.Range(0, 4)) {
@@ -2607,7 +2605,7 @@ public class BlockManager : MonoBehaviour
 						blocks[j, i].status == Block.Status.Wait) {
 						// Long-swap enemies trade places with a random idle, swappable cell
 						// anywhere on the board, up to 10 tries.
-						for (int debug = 0; debug < 10; debug++) {
+						for (int tryCount = 0; tryCount < 10; tryCount++) {
 							Block blockTemp = blocks[j, i];
 							Block swapBlockTemp = blocks[Random.Range(0, blockTotalY), Random.Range(0, blockTotalX)];
 							
@@ -2736,7 +2734,6 @@ public class BlockManager : MonoBehaviour
 					if (!hintMark.gameObject.activeSelf) {
 						hintMark.gameObject.SetActive(true);
 						
-						vecTemp = hintMark.transform.localPosition;
 						vecTemp = (hintBlockA.transform.localPosition + hintBlockB.transform.localPosition) / 2;
 						vecTemp.z += -10;
 						hintMark.transform.localPosition = vecTemp;
