@@ -265,48 +265,47 @@ public class Block : MonoBehaviour
 	private void Fire()
 	{
 		Attribute a = attribute;
-		BlockManager manager = blockManager;
 		bool sound = !SaveData.instance.data.muteFlag;
 
 		if (a.lineXReleaseFlag) {
-			manager.lineXReleaseEffect.Create(this);
-			for (int x = 0; x < manager.blockTotalX; x++) {
-				manager.blocks[indexY, x].ReleaseTweenStart();
+			blockManager.lineXReleaseEffect.Create(this);
+			for (int x = 0; x < blockManager.blockTotalX; x++) {
+				blockManager.blocks[indexY, x].ReleaseTweenStart();
 			}
 		}
 		if (a.lineYReleaseFlag) {
-			manager.lineYReleaseEffect.Create(this);
-			for (int y = 0; y < manager.blockTotalY; y++) {
-				manager.blocks[y, indexX].ReleaseTweenStart();
+			blockManager.lineYReleaseEffect.Create(this);
+			for (int y = 0; y < blockManager.blockTotalY; y++) {
+				blockManager.blocks[y, indexX].ReleaseTweenStart();
 			}
 		}
 		if ((a.lineXReleaseFlag || a.lineYReleaseFlag) && sound) {
-			manager.lineReleaseSound.Play();
+			blockManager.lineReleaseSound.Play();
 		}
 		if (a.nineReleaseFlag) {
-			manager.nineReleaseEffect.Create(this);
-			for (int y = Mathf.Max(0, indexY - 1); y <= Mathf.Min(manager.blockTotalY - 1, indexY + 1); y++) {
-				for (int x = Mathf.Max(0, indexX - 1); x <= Mathf.Min(manager.blockTotalX - 1, indexX + 1); x++) {
-					manager.blocks[y, x].ReleaseTweenStart();
+			blockManager.nineReleaseEffect.Create(this);
+			for (int y = Mathf.Max(0, indexY - 1); y <= Mathf.Min(blockManager.blockTotalY - 1, indexY + 1); y++) {
+				for (int x = Mathf.Max(0, indexX - 1); x <= Mathf.Min(blockManager.blockTotalX - 1, indexX + 1); x++) {
+					blockManager.blocks[y, x].ReleaseTweenStart();
 				}
 			}
 			if (sound) {
-				manager.bombSound.Play();
+				blockManager.bombSound.Play();
 			}
 		}
 		if (a.sameColorReleaseFlag) {
-			manager.rainbowBlockEffect.Create(this);
-			foreach (Block block in manager.blocks) {
-				if (block.blockColor == blockColor && manager.blockAttributeList[block.type].sameCheckFlag) {
+			blockManager.rainbowBlockEffect.Create(this);
+			foreach (Block block in blockManager.blocks) {
+				if (block.blockColor == blockColor && blockManager.blockAttributeList[block.type].sameCheckFlag) {
 					block.ReleaseTweenStart();
 				}
 			}
 			if (sound) {
-				manager.rainbowSound.Play();
+				blockManager.rainbowSound.Play();
 			}
 		}
 		if (a.slowTime > 0.0f) {
-			manager.SlowStart(a.slowScale, a.slowTime, true);
+			blockManager.SlowStart(a.slowScale, a.slowTime, true);
 		}
 	}
 
